@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace FacebookRolodex
+{
+    public partial class App : Application
+    {
+    }
+}
