@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Facebook.Utility;
 using Facebook.Components;
 using Facebook;
 
@@ -149,6 +148,7 @@ namespace FacebookRolodex
 		private void btnNext_Click(object sender, EventArgs e)
 		{
 			OnNextCard();
+			this._flipDownStoryboard.Begin(this, HandoffBehavior.Compose, true);
 		}
 
 		private void btnPrevious_Click(object sender, EventArgs e)
