@@ -65,8 +65,8 @@ namespace FacebookRolodex
 			{
 				_friends = value;
 
-				// A null or empty list throws here, because UpdateCards reads CurrentFriend at
-				// once.
+				// A null list throws here, because UpdateCards reads CurrentFriend at once; an
+				// empty one leaves both cards blank.
 				UpdateCards();
 			}
 		}
@@ -79,7 +79,7 @@ namespace FacebookRolodex
 			get
 			{
 				// GetNextIndex(0) maps an index left past the end of a shorter list to 0.
-				return _friends[GetNextIndex(0)];
+				return _friends.Count > 0 ? _friends[GetNextIndex(0)] : null;
 			}
 		}
 
@@ -90,7 +90,7 @@ namespace FacebookRolodex
 		{
 			get
 			{
-				return _friends[GetNextIndex(1)];
+				return _friends.Count > 0 ? _friends[GetNextIndex(1)] : null;
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace FacebookRolodex
 		{
 			get
 			{
-				return _friends[GetNextIndex(-1)];
+				return _friends.Count > 0 ? _friends[GetNextIndex(-1)] : null;
 			}
 		}
 		#endregion
@@ -160,7 +160,7 @@ namespace FacebookRolodex
 		{
 			Button letterButton = sender as Button;
 
-			if (letterButton != null)
+			if (letterButton != null && _friends.Count > 0)
 			{
 				// Relies on the XAML button names being "btn" plus one letter, so "btnQ" gives
 				// "Q"; renaming a button changes the letter passed on.
@@ -180,6 +180,11 @@ namespace FacebookRolodex
 			this._flipDownStoryboard.SpeedRatio = 8;
 			this._flipUpStoryboard.RepeatBehavior = new RepeatBehavior(1);
 			this._flipUpStoryboard.SpeedRatio = 8;
+
+			// A letter clicked while a jump still runs drops that jump's handler, so only the
+			// new jump's handler moves the index.
+			this._flipDownStoryboard.Completed -= this.ContinueMultiFlipDown;
+			this._flipUpStoryboard.Completed -= this.ContinueMultiFlipUp;
 
 			if (_flipCounter > 0)
 			{
@@ -325,7 +330,7 @@ namespace FacebookRolodex
 		private int GetNextIndex(int direction)
 		{
 			// Wraps at both ends: with 5 friends, index 4 with +1 gives 0, and index 0 with -1
-			// gives 4. An empty list still yields 0, so the indexer throws.
+			// gives 4. With an empty list the friend properties give null and index nothing.
 			if (_currentIndex + direction >= _friends.Count)
 				return 0;
 			else if (_currentIndex + direction < 0)
