@@ -324,7 +324,7 @@ namespace FacebookRolodex
 		{
 			//Update the data contexts
 			_currentCard.DataContext = CurrentFriend;
-			_nextCard.DataContext = NextFriend; ;
+			_nextCard.DataContext = NextFriend;
 		}
 
 		private int GetNextIndex(int direction)
