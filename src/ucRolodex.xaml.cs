@@ -209,7 +209,7 @@ namespace FacebookRolodex
 		private int FindFriendFlipCount(string letter, bool forwardFlip)
 		{
 			int currentPosition = 0;
-			bool hasPassedCurrent = false;
+			bool hasReachedLetter = false;
 			int flipCount = 0;
 
 			// Uses the first ASCII byte, so case matters and non-ASCII initials become '?'. An
@@ -221,32 +221,32 @@ namespace FacebookRolodex
 			{
 				if (forwardFlip && letterCode > nameCode)
 				{
-					if (currentPosition > _currentIndex && !hasPassedCurrent)
+					if (currentPosition > _currentIndex && !hasReachedLetter)
 						flipCount++;
 				}
 				else if (forwardFlip && letterCode < nameCode)
 				{
-					if (((!hasPassedCurrent && currentPosition < _currentIndex) || 
-							(hasPassedCurrent && currentPosition > _currentIndex)))
+					if (((!hasReachedLetter && currentPosition < _currentIndex) || 
+							(hasReachedLetter && currentPosition > _currentIndex)))
 						flipCount++;
 				}
 
-				// Once a friend's initial reaches the letter, hasPassedCurrent stays true, so the
+				// Once a friend's initial reaches the letter, hasReachedLetter stays true, so the
 				// count assumes _friends is sorted.
 				if (System.Text.Encoding.ASCII.GetBytes(friend.Name)[0] >= System.Text.Encoding.ASCII.GetBytes(letter)[0])
 				{
-					hasPassedCurrent = true;
+					hasReachedLetter = true;
 				}
 
 				if (!forwardFlip && letterCode > nameCode)
 				{
-					if (((!hasPassedCurrent && currentPosition < _currentIndex) ||
-							(hasPassedCurrent && currentPosition > _currentIndex)))
+					if (((!hasReachedLetter && currentPosition < _currentIndex) ||
+							(hasReachedLetter && currentPosition > _currentIndex)))
 						flipCount++;
 				}
 				else if (!forwardFlip && letterCode < nameCode)
 				{
-					if (hasPassedCurrent && currentPosition < _currentIndex)
+					if (hasReachedLetter && currentPosition < _currentIndex)
 						flipCount++;
 				}
 
